@@ -1,0 +1,247 @@
+using Autodesk.DesignScript.Runtime;
+using System.Collections.Generic;
+using System;
+using System.IO;
+using System.Linq;
+using Dynamo.Models;
+using Dynamo.Applications.Models;
+using Dynamo.Applications;
+using Dynamo.Graph;
+using Dynamo.Graph.Nodes;
+using RevitServices.Persistence;
+using Autodesk.Revit.ApplicationServices;
+using Dynamo.Graph.Annotations;
+using Revit.Elements;
+using System.Reflection;
+
+namespace DynamoSELLEVEL
+{
+  public class DesignLog
+  {
+    public static string GenerateGuid()
+    {
+      string GUID = Guid.NewGuid().ToString();
+      return GUID;
+    }
+
+    public static string DesignLogFilename(string Guid)
+    {// build the report file name and make sure its folder exists
+      Autodesk.Revit.ApplicationServices.Application Application = DocumentManager.Instance.CurrentUIApplication.Application;
+      
+      string FileFolder = DocumentManager.Instance.CurrentDBDocument.PathName;
+      string ProjectName = Path.GetFileNameWithoutExtension(FileFolder);
+      
+      // An unsaved document has an empty path, so the report folder then has no project folder in
+      // front of it.
+      FileFolder = Path.GetDirectoryName(FileFolder) + Path.DirectorySeparatorChar + "Script Reports" + Path.DirectorySeparatorChar;
+
+      if ( ! Directory.Exists(FileFolder) )
+        Directory.CreateDirectory(FileFolder);
+
+      // file name style {DynamoScriptName}_{Project Name}_{username}_{yyyyMMdd}_{Guid}.json
+      DynamoModel dynamoModel = (DynamoModel)DynamoRevit.RevitDynamoModel;
+
+      string DynamoFilePath = dynamoModel.CurrentWorkspace.FileName;
+
+      // Example: script "Piles.dyn", project "Bridge", user "jdoe" on 5 March 2024 gives
+      // "Piles_Bridge_jdoe_20240305_{Guid}.json" inside the Script Reports folder.
+      var filename = FileFolder + Path.GetFileNameWithoutExtension(DynamoFilePath) + "_" + ProjectName + "_" +
+        Application.Username + "_" + DateTime.Now.ToString("yyyyMMdd") + "_" + Guid + ".json";
+
+      return filename;
+    }
+
+    public static List<string> ScriptParameters(string InputGroup)
+    {
+      List<string> names = new List<string>();
+      DynamoModel dynamoModel = (DynamoModel)DynamoRevit.RevitDynamoModel;
+
+      // Every group whose title matches exactly, case included, contributes its input nodes, so
+      // two groups with the same title both count.
+      foreach (AnnotationModel group in dynamoModel.CurrentWorkspace.Annotations)
+      {
+        if (group.AnnotationText.Equals(InputGroup))
+        {
+          foreach (ModelBase node in group.Nodes)
+          {
+            NodeModel node2 = (NodeModel)node;
+            if (node2.IsInputNode)
+            {
+              names.Add(node2.Name);
+            }
+          }
+        }
+      }
+      return names;
+    }
+
+    public static List<string> ClassificationParameters(string ClassificationGroup)
+    {
+      List<string> names = new List<string>();
+      DynamoModel dynamoModel = (DynamoModel)DynamoRevit.RevitDynamoModel;
+
+      foreach (AnnotationModel group in dynamoModel.CurrentWorkspace.Annotations)
+      {
+        if (group.AnnotationText.Equals(ClassificationGroup))
+        {
+          foreach (ModelBase node in group.Nodes)
+          {
+            NodeModel node2 = (NodeModel)node;
+            if (node2.IsInputNode)
+            {
+              names.Add(node2.Name);
+            }
+          }
+        }
+      }
+      // Keeps the same trailing two names that WriteClassificationParameters writes, so the two
+      // lists line up.
+      names.Add("Dynamo.GUID");
+      names.Add("Dynamo.Script");
+      return names;
+    }
+
+    [IsVisibleInDynamoLibrary(false)]
+    private static string _jsonStringComma(string header, string value)
+    {
+      // Values are not escaped, so quotes or backslashes in them produce invalid JSON.
+      string json = string.Format("\"{0}\": \"{1}\",\r\n", header, value);
+      return json;
+    }
+
+    [IsVisibleInDynamoLibrary(false)]
+    private static string _jsonString(string header, string value)
+    {
+        string json = string.Format("\"{0}\": \"{1}\"\r\n", header, value);
+      return json;
+    }
+
+    [IsVisibleInDynamoLibrary(false)]
+    private static string _jsonDouble(string header, string value)
+    { 
+      // The value goes in unquoted, so it must already be valid JSON number text.
+      string json = string.Format("\"{0}\": {1}\r\n", header, value.ToString());
+      return json;
+    }
+
+    [IsVisibleInDynamoLibrary(false)]
+    private static string _jsonDoubleComma(string header, string value)
+    {
+      string json = string.Format("\"{0}\": {1},\r\n", header, value.ToString());
+      return json;
+    }
+
+    /// <summary>
+    /// Writes the classification parameters to the created elements.
+    /// </summary>
+    /// <param name="ClassificationGroup">The name of the element groups containing the classification parameters.</param>
+    /// <param name="Guid">GUID for record of all elements created.</param>
+    /// <param name="CreatedElements">The created elements.</param>
+    /// <returns>List of elements where the parameters were written.</returns>
+    public static List<AdaptiveComponent> WriteClassificationParameters(string ClassificationGroup, string Guid, List<AdaptiveComponent> CreatedElements)
+    {
+      string Filename = ((DynamoModel)DynamoRevit.RevitDynamoModel).CurrentWorkspace.FileName;
+      Autodesk.Revit.ApplicationServices.Application Application = DocumentManager.Instance.CurrentUIApplication.Application;
+
+      List<AdaptiveComponent> listCreatedElements = new List<AdaptiveComponent>();
+
+      Filename = Path.GetFileNameWithoutExtension(Filename);
+
+      List<string> names = new List<string>();
+      List<string> values = new List<string>();
+
+      foreach (AnnotationModel group in ((DynamoModel)DynamoRevit.RevitDynamoModel).CurrentWorkspace.Annotations)
+      {
+        if (group.AnnotationText.Equals(ClassificationGroup))
+        {
+          foreach (ModelBase node in group.Nodes)
+          {
+            NodeModel node2 = (NodeModel)node;
+            if (node2.IsInputNode)
+            {
+              names.Add(node2.Name);
+              PropertyInfo property = node2.GetType().GetProperty("Value");
+              // Reads the node's "Value" property by reflection because input node types share no
+              // common value member; the text form is what gets written to the element.
+              string value = property.GetValue(node2).ToString();
+              values.Add(value);
+            }
+          }
+        }
+      }
+      // Appended after the group inputs so names and values stay paired by index, and so these two
+      // entries are always written even when the group is absent.
+      names.Add("Dynamo.GUID");
+      values.Add(Guid);
+      names.Add("Dynamo.Script");
+      values.Add(Filename);
+      AdaptiveComponent sendElement = null;
+      // Because two names are always added, names.Count is never zero here; only an empty element
+      // list skips the writes.
+      if (names.Count > 0 && CreatedElements.Count() > 0)
+      {
+        foreach (AdaptiveComponent element in CreatedElements)
+        {
+          sendElement = element;
+          int loop = 0;
+          int ind = names.Count();
+          while (loop < ind)
+          {
+            try
+            {
+              // A failed write is swallowed, so the element is still added; the list gets one
+              // entry per name per element, e.g. 3 group inputs plus the two Dynamo entries on 4
+              // elements gives 20 entries.
+              sendElement = (AdaptiveComponent)element.SetParameterByName(names[loop], values[loop]);
+            }
+            catch { };
+            listCreatedElements.Add(sendElement);
+            loop += 1;
+          }
+        }
+      }
+      
+      values = null;
+      names = null;
+
+      return listCreatedElements;
+    }
+
+    /// <summary>
+    /// Writes the C3D classification parameters to the created elements.
+    /// </summary>
+    /// <param name="c3DDrawing">Name of the drawing has been design for this element.</param>
+    /// <param name="AlignmentInfo">Name of the alignment has been design for this element.</param>
+    /// <param name="CreatedElements">The created elements.</param>
+    /// <returns></returns>
+    public static List<AdaptiveComponent> WriteC3DClassificationParameters(string c3DDrawing, string AlignmentInfo, List<AdaptiveComponent> CreatedElements)
+    {
+      AdaptiveComponent sendElement = null;
+      List<AdaptiveComponent> listCreatedElements = new List<AdaptiveComponent>();
+
+      if (CreatedElements.Count() > 0)
+      {
+        foreach (AdaptiveComponent element in CreatedElements)
+        {
+          sendElement = element;
+          try
+          {
+            // Each parameter is tried on its own, so a missing drawing parameter does not stop the
+            // alignment one from being written.
+            sendElement = (AdaptiveComponent)element.SetParameterByName("SELLEVEL.PM.C3DDocument.Name", c3DDrawing);
+          }
+          catch { };
+          try
+          {
+            sendElement = (AdaptiveComponent)element.SetParameterByName("SELLEVEL.PM.Alignment.Name", AlignmentInfo);
+          }
+          catch { };
+          // If both writes fail the original element is still returned, so the output always has
+          // one entry per input element.
+          listCreatedElements.Add(sendElement);
+        }
+      }
+      return listCreatedElements;
+    }
+  }
+}
