@@ -189,15 +189,15 @@ namespace DynamoSELLEVEL
           {
             try
             {
-              // A failed write is swallowed, so the element is still added; the list gets one
-              // entry per name per element, e.g. 3 group inputs plus the two Dynamo entries on 4
-              // elements gives 20 entries.
+              // A failed write is swallowed, so the other names are still written and the element
+              // is still added.
               sendElement = (AdaptiveComponent)element.SetParameterByName(names[loop], values[loop]);
             }
             catch { };
-            listCreatedElements.Add(sendElement);
             loop += 1;
           }
+          // One entry per element, e.g. 4 elements give 4 entries whatever the number of names.
+          listCreatedElements.Add(sendElement);
         }
       }
       

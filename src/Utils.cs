@@ -1,8 +1,6 @@
 using Autodesk.DesignScript.Geometry;
-using Autodesk.DesignScript.Interfaces;
 using Autodesk.DesignScript.Runtime;
 using RevitServices.Persistence;
-using RevitServices.Transactions;
 using RevitAPIUI = Autodesk.Revit.UI;
 using RevitDB = Autodesk.Revit.DB;
 using RevitNS = Revit.Elements;
