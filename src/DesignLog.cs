@@ -31,8 +31,9 @@ namespace DynamoSELLEVEL
       string FileFolder = DocumentManager.Instance.CurrentDBDocument.PathName;
       string ProjectName = Path.GetFileNameWithoutExtension(FileFolder);
       
-      // An unsaved document has an empty path, so the report folder then has no project folder in
-      // front of it.
+      // The report folder sits beside the document, so an unsaved document (empty path) has none.
+      if (string.IsNullOrEmpty(FileFolder))
+        throw new InvalidOperationException("Save the Revit document first: the Script Reports folder is made beside it.");
       FileFolder = Path.GetDirectoryName(FileFolder) + Path.DirectorySeparatorChar + "Script Reports" + Path.DirectorySeparatorChar;
 
       if ( ! Directory.Exists(FileFolder) )

@@ -151,8 +151,8 @@ namespace DynamoSELLEVEL
             _first = start;
             _last = end;
 
-            Point fMathPoint = Point.ByCoordinates(_first.X, _first.Y, 0);
-            Point lMathPoint = Point.ByCoordinates(_last.X, _last.Y, 0);
+            using Point fMathPoint = Point.ByCoordinates(_first.X, _first.Y, 0);
+            using Point lMathPoint = Point.ByCoordinates(_last.X, _last.Y, 0);
 
             // Coincident points in plan give a zero-length chord; if that throws, the caller drops
             // the pair.
@@ -168,9 +168,6 @@ namespace DynamoSELLEVEL
             // temporary points are disposed.
             _firstDeviation = _first.CoordinateSystem.XAxis.AngleWithVector(chordDir);
             _lastDeviation = _last.CoordinateSystem.XAxis.AngleWithVector(chordDir);
-
-            fMathPoint.Dispose();
-            lMathPoint.Dispose();
         }
 
         public static IList<PointPair> ByFeaturelinePoints(List<FeatureLinePoint> points)

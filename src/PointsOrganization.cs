@@ -42,8 +42,8 @@ namespace DynamoSELLEVEL
             this._first = Point.ByCoordinates(start.Position.X, start.Position.Y, start.Position.Z);
             this._last = Point.ByCoordinates(end.Position.X, end.Position.Y, end.Position.Z);
 
-            var startFlat = Point.ByCoordinates(start.Position.X, start.Position.Y);
-            var endFlat = Point.ByCoordinates(end.Position.X, end.Position.Y);
+            using var startFlat = Point.ByCoordinates(start.Position.X, start.Position.Y);
+            using var endFlat = Point.ByCoordinates(end.Position.X, end.Position.Y);
 
             // These hold the input's coordinate systems by reference; no copies are made.
             this._firstCS = start.CoordinateSystem;
@@ -60,9 +60,6 @@ namespace DynamoSELLEVEL
             // stored unrounded; the getters round it to 4 decimals.
             this._firstDeviation = _firstCS.XAxis.AngleWithVector(shortestDirection);
             this._lastDeviation = _lastCS.XAxis.AngleWithVector(shortestDirection);
-
-            startFlat.Dispose();
-            endFlat.Dispose();
         }
     }
     public class PointsOrganization

@@ -55,6 +55,10 @@ public class DesignLogTests
         string folder = Path.Combine(_folder, "Script Reports");
         Assert.Equal(Path.Combine(folder, $"Piles_Bridge_jdoe_{DateTime.Now:yyyyMMdd}_g-1.json"), file);
         Assert.True(Directory.Exists(folder));
+
+        // An unsaved document has no path, so there is no folder to put the report beside.
+        DocumentManager.Instance.CurrentDBDocument.PathName = "";
+        Assert.Throws<InvalidOperationException>(() => DesignLog.DesignLogFilename("g-1"));
     }
 
     [Fact]
