@@ -20,8 +20,7 @@ namespace DynamoSELLEVEL
   {
     public static string GenerateGuid()
     {
-      string GUID = Guid.NewGuid().ToString();
-      return GUID;
+      return Guid.NewGuid().ToString();
     }
 
     public static string DesignLogFilename(string Guid)
@@ -40,7 +39,7 @@ namespace DynamoSELLEVEL
         Directory.CreateDirectory(FileFolder);
 
       // file name style {DynamoScriptName}_{Project Name}_{username}_{yyyyMMdd}_{Guid}.json
-      DynamoModel dynamoModel = (DynamoModel)DynamoRevit.RevitDynamoModel;
+      DynamoModel dynamoModel = DynamoRevit.RevitDynamoModel;
 
       string DynamoFilePath = dynamoModel.CurrentWorkspace.FileName;
 
@@ -55,7 +54,7 @@ namespace DynamoSELLEVEL
     public static List<string> ScriptParameters(string InputGroup)
     {
       List<string> names = new List<string>();
-      DynamoModel dynamoModel = (DynamoModel)DynamoRevit.RevitDynamoModel;
+      DynamoModel dynamoModel = DynamoRevit.RevitDynamoModel;
 
       // Every group whose title matches exactly, case included, contributes its input nodes, so
       // two groups with the same title both count.
@@ -65,10 +64,10 @@ namespace DynamoSELLEVEL
         {
           foreach (ModelBase node in group.Nodes)
           {
-            NodeModel node2 = (NodeModel)node;
-            if (node2.IsInputNode)
+            NodeModel nodeModel = (NodeModel)node;
+            if (nodeModel.IsInputNode)
             {
-              names.Add(node2.Name);
+              names.Add(nodeModel.Name);
             }
           }
         }
@@ -79,7 +78,7 @@ namespace DynamoSELLEVEL
     public static List<string> ClassificationParameters(string ClassificationGroup)
     {
       List<string> names = new List<string>();
-      DynamoModel dynamoModel = (DynamoModel)DynamoRevit.RevitDynamoModel;
+      DynamoModel dynamoModel = DynamoRevit.RevitDynamoModel;
 
       foreach (AnnotationModel group in dynamoModel.CurrentWorkspace.Annotations)
       {
@@ -87,10 +86,10 @@ namespace DynamoSELLEVEL
         {
           foreach (ModelBase node in group.Nodes)
           {
-            NodeModel node2 = (NodeModel)node;
-            if (node2.IsInputNode)
+            NodeModel nodeModel = (NodeModel)node;
+            if (nodeModel.IsInputNode)
             {
-              names.Add(node2.Name);
+              names.Add(nodeModel.Name);
             }
           }
         }
@@ -106,30 +105,26 @@ namespace DynamoSELLEVEL
     private static string _jsonStringComma(string header, string value)
     {
       // Values are not escaped, so quotes or backslashes in them produce invalid JSON.
-      string json = string.Format("\"{0}\": \"{1}\",\r\n", header, value);
-      return json;
+      return string.Format("\"{0}\": \"{1}\",\r\n", header, value);
     }
 
     [IsVisibleInDynamoLibrary(false)]
     private static string _jsonString(string header, string value)
     {
-        string json = string.Format("\"{0}\": \"{1}\"\r\n", header, value);
-      return json;
+      return string.Format("\"{0}\": \"{1}\"\r\n", header, value);
     }
 
     [IsVisibleInDynamoLibrary(false)]
     private static string _jsonDouble(string header, string value)
     { 
       // The value goes in unquoted, so it must already be valid JSON number text.
-      string json = string.Format("\"{0}\": {1}\r\n", header, value.ToString());
-      return json;
+      return string.Format("\"{0}\": {1}\r\n", header, value);
     }
 
     [IsVisibleInDynamoLibrary(false)]
     private static string _jsonDoubleComma(string header, string value)
     {
-      string json = string.Format("\"{0}\": {1},\r\n", header, value.ToString());
-      return json;
+      return string.Format("\"{0}\": {1},\r\n", header, value);
     }
 
     /// <summary>
@@ -141,7 +136,7 @@ namespace DynamoSELLEVEL
     /// <returns>List of elements where the parameters were written.</returns>
     public static List<AdaptiveComponent> WriteClassificationParameters(string ClassificationGroup, string Guid, List<AdaptiveComponent> CreatedElements)
     {
-      string Filename = ((DynamoModel)DynamoRevit.RevitDynamoModel).CurrentWorkspace.FileName;
+      string Filename = DynamoRevit.RevitDynamoModel.CurrentWorkspace.FileName;
       Autodesk.Revit.ApplicationServices.Application Application = DocumentManager.Instance.CurrentUIApplication.Application;
 
       List<AdaptiveComponent> listCreatedElements = new List<AdaptiveComponent>();
@@ -151,20 +146,20 @@ namespace DynamoSELLEVEL
       List<string> names = new List<string>();
       List<string> values = new List<string>();
 
-      foreach (AnnotationModel group in ((DynamoModel)DynamoRevit.RevitDynamoModel).CurrentWorkspace.Annotations)
+      foreach (AnnotationModel group in DynamoRevit.RevitDynamoModel.CurrentWorkspace.Annotations)
       {
         if (group.AnnotationText.Equals(ClassificationGroup))
         {
           foreach (ModelBase node in group.Nodes)
           {
-            NodeModel node2 = (NodeModel)node;
-            if (node2.IsInputNode)
+            NodeModel nodeModel = (NodeModel)node;
+            if (nodeModel.IsInputNode)
             {
-              names.Add(node2.Name);
-              PropertyInfo property = node2.GetType().GetProperty("Value");
+              names.Add(nodeModel.Name);
+              PropertyInfo property = nodeModel.GetType().GetProperty("Value");
               // Reads the node's "Value" property by reflection because input node types share no
               // common value member; the text form is what gets written to the element.
-              string value = property.GetValue(node2).ToString();
+              string value = property.GetValue(nodeModel).ToString();
               values.Add(value);
             }
           }
@@ -185,8 +180,8 @@ namespace DynamoSELLEVEL
         {
           sendElement = element;
           int loop = 0;
-          int ind = names.Count();
-          while (loop < ind)
+          int count = names.Count();
+          while (loop < count)
           {
             try
             {
